@@ -1,7 +1,7 @@
 using BlackHole;
 using DG.Tweening;
+using KEngine;
 using KEngine.UI;
-using KEngine.UI.Components;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -167,6 +167,7 @@ namespace BlackHole {
             if (PlayerPool.IsPlayer(this))
             {
                 SceneMgr.Instance.FollowCamera.ActiveGrey(true);
+                EventControl.Dispatch(this, "IsDead", player);
             }
 
             if (CommonData.GameMode == 1)

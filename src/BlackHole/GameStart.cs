@@ -13,6 +13,8 @@ namespace BlackHole
         /// </summary>
         void Awake()
         {
+            // Kept across scene loads so that OnApplicationQuit can save the player data.
+            DontDestroyOnLoad(gameObject);
             ConfigMgr.Init();
             HoleDataMgr.Init();
             Application.targetFrameRate = 60;
@@ -22,6 +24,16 @@ namespace BlackHole
             Singleton<AdsManager>.Instance.GetAdsType();
             PanelRoot.WinPanel.NewChildPanel<UiMenuPanel>("UI/UiMenu/UiMenuPanel", LoadType.Resources).Show();
             PanelRoot.TipsPanel.NewChildPanel<UiTipsPanel>("UiTipsPanel", LoadType.Resources).Show();
+        }
+
+        void OnApplicationQuit()
+        {
+            HoleDataMgr.Save();
+        }
+
+        void OnApplicationPause(bool paused)
+        {
+            if (paused) HoleDataMgr.Save();
         }
     }
 }

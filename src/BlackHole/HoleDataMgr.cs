@@ -17,7 +17,26 @@ namespace BlackHole
             // LoadLocalUserData always reassigns this.
             UserData = new UserData();
             LoadLocalUserData();
+            // Consecutive login days; LoignTime holds the last login day as yyyyMMdd.
+            int today = DayNumber(DateTime.Now);
+            if (UserData.LoignTime != today)
+            {
+                UserData.LoignCount = UserData.LoignTime == DayNumber(DateTime.Now.AddDays(-1)) ? UserData.LoignCount + 1 : 1;
+                UserData.LoignTime = today;
+            }
+            UnLockNewSkinAndNotice();
             KEngine.Log.Debug(PlayerPrefs.GetString("HoleUserData"));
+        }
+
+        private static int DayNumber(DateTime day)
+        {
+            return day.Year * 10000 + day.Month * 100 + day.Day;
+        }
+
+        public static void Save()
+        {
+            PlayerPrefs.SetString("HoleUserData", JsonUtility.ToJson(UserData));
+            PlayerPrefs.Save();
         }
 
 

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using KEngine;
 using KEngine.UI;
-using KEngine.UI.Components;
 using UnityEngine;
 using UnityEngine.UI;
 

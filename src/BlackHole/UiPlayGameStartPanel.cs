@@ -1,6 +1,5 @@
 using UnityEngine;
-using KEngine.Coroutines;
-using KEngine.Coroutines.Requests;
+using KEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using KEngine.UI;

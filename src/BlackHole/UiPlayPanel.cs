@@ -1,6 +1,7 @@
 namespace BlackHole
 {
     using DG.Tweening;
+    using KEngine;
     using KEngine.UI;
     using System.Collections.Generic;
     using UnityEngine;

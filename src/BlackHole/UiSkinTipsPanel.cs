@@ -1,6 +1,5 @@
 using KEngine;
 using KEngine.UI;
-using KEngine.UI.Components;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using KEngine;
 using KEngine.UI;
-using KEngine.UI.Components;
 using UnityEngine.UI;
 
 namespace BlackHole
