@@ -13,7 +13,7 @@ namespace BlackHole
         {
             Players.RemoveAll(p => p == null);
             if (CommonData.GameMode == 2)
-                return Players.OrderBy(p => p.IsDead).ThenByDescending(p => p.HoleLevel).ToList();
+                return Players.OrderBy(p => !InPlay(p)).ThenByDescending(p => p.HoleLevel).ToList();
             return Players.OrderByDescending(p => p.Score).ToList();
         }
 
@@ -25,12 +25,18 @@ namespace BlackHole
         /// <summary>The holes still in play, the player's own included.</summary>
         public static int GetOtherPlayerCount()
         {
-            return Players.Count(p => p != null && !p.IsDead);
+            return Players.Count(InPlay);
         }
 
         public static int GetPlayerRank()
         {
-            return 1 + Players.Count(p => p != null && !p.IsDead && !IsPlayer(p));
+            return 1 + Players.Count(p => InPlay(p) && !IsPlayer(p));
+        }
+
+        /// <summary>An eaten hole waits to come back in mode 1; in mode 2 it is put away, out of the match.</summary>
+        private static bool InPlay(BasePlayer player)
+        {
+            return player != null && player.gameObject.activeSelf;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace KEngine.UI
         {
             foreach (Transform tr in GetComponentsInChildren<Transform>(true))
             {
-                if (tr == transform || UIComponents.ContainsKey(tr.name)) continue;
+                if (tr == transform) continue;
                 object component = null;
                 if (tr.name.StartsWith("Obj_")) component = tr.gameObject;
                 else if (tr.name.StartsWith("Tr_")) component = tr;
@@ -39,7 +39,7 @@ namespace KEngine.UI
                     }
                     component = btn;
                 }
-                if (component != null) UIComponents.Add(tr.name, component);
+                if (component != null && !UIComponents.ContainsKey(tr.name)) UIComponents.Add(tr.name, component);
             }
         }
 
