@@ -11,18 +11,24 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     static void Main()
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
+        Boot();
+        string line;
+        while ((line = Console.ReadLine()) != null && Run(line.Trim())) { }
+        EngineHost.Quit();
+    }
+
+    /// <summary>Sets the screen, puts GameStart on a boot object and runs its first frame.</summary>
+    public static void Boot()
+    {
         Screen.SetResolution(720, 1280, true);
         SceneManager.sceneLoaded += (scene, mode) => FillScene(scene.name);
         new GameObject("Boot").AddComponent<GameStart>();
         EngineHost.Frame();
-        string line;
-        while ((line = Console.ReadLine()) != null && Run(line.Trim())) { }
-        EngineHost.Quit();
     }
 
     /// <summary>What the City and Haidao scenes hold for the code: area slots, spawn slots, a boundary.</summary>
@@ -48,7 +54,8 @@ static class Program
     static IEnumerable<T> Active<T>(string objectName) where T : Component =>
         EngineHost.Objects.Where(go => go.name == objectName && go.activeInHierarchy).Select(go => go.GetComponent<T>()).Where(c => c != null);
 
-    static bool Run(string line)
+    /// <summary>Runs one command; false for quit.</summary>
+    public static bool Run(string line)
     {
         if (line.Length == 0) return true;
         Console.WriteLine("> " + line);

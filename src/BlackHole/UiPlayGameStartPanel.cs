@@ -31,9 +31,6 @@ namespace BlackHole
 
         private void StartGame()
         {
-            LabStartGameDownTime.text = _startTime.ToString();
-            AnimMgr.EnlargeAndShrink(LabStartGameDownTime.transform, 1.6f, 0.4f, null);
-            _startTime--;
             // The finish event fires on the tick after "0" is shown, about four seconds after
             // Awake.
             if (_startTime < 0)
@@ -41,7 +38,11 @@ namespace BlackHole
                 Hide();
                 CancelInvoke();
                 EventControl.Dispatch(this,"Game_StartDownTimeFinish");
+                return;
             }
+            LabStartGameDownTime.text = _startTime.ToString();
+            AnimMgr.EnlargeAndShrink(LabStartGameDownTime.transform, 1.6f, 0.4f, null);
+            _startTime--;
         }
     }
 }
