@@ -35,7 +35,7 @@ namespace UnityEngine
             Input.pressed = pressed;
         }
 
-        /// <summary>Runs frames at 60 per second for that many seconds of unscaled time.</summary>
+        /// <summary>Runs frames at 60 per second for that many seconds of real time.</summary>
         public static void Run(float seconds)
         {
             for (int i = (int)Math.Round(seconds * 60); i > 0; i--) Frame();
@@ -43,9 +43,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            Time.unscaledDeltaTime = 1f / 60;
-            float dt = Time.unscaledDeltaTime * Time.timeScale;
-            Time.unscaledTime += Time.unscaledDeltaTime;
+            float dt = Time.timeScale / 60;
             Time.time += dt;
             Input.NextFrame();
             var due = posts.ToArray();
@@ -88,7 +86,7 @@ namespace UnityEngine
             live.Clear(); comps.Clear(); toDestroy.Clear(); posts.Clear(); invokes.Clear();
             pendingScene = null; fixedTime = 0;
             SceneManager.Reset();
-            Time.time = Time.unscaledTime = 0; Time.timeScale = 1;
+            Time.time = 0; Time.timeScale = 1;
             Input.pressed = false; Input.NextFrame();
             PlayerPrefs.Reload();
             Physics.Reset();
@@ -287,9 +285,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }
 

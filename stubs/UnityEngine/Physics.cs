@@ -59,23 +59,14 @@ namespace UnityEngine
         static IEnumerable<T> Active<T>() where T : Component =>
             EngineHost.comps.OfType<T>().Where(c => c.go.activeInHierarchy && !(c is Collider col && !col.enabled)).ToList();
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        /// <summary>The layer collision matrix, from ProjectSettings/DynamicsManager.</summary>
+        static bool GetIgnoreLayerCollision(int layer1, int layer2)
         {
-            if (ignored == null)
-            {
-                ignored = new HashSet<(int, int)>();
-                foreach (var row in ProjectSettings.Rows("DynamicsManager"))
-                    IgnoreLayerCollision(int.Parse(row[0]), int.Parse(row[1]));
-            }
-            return ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+            ignored ??= ProjectSettings.Rows("DynamicsManager").Select(r => Pair(int.Parse(r[0]), int.Parse(r[1]))).ToHashSet();
+            return ignored.Contains(Pair(layer1, layer2));
         }
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            GetIgnoreLayerCollision(0, 0);
-            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) ignored.Add(key); else ignored.Remove(key);
-        }
+        static (int, int) Pair(int a, int b) => (Math.Min(a, b), Math.Max(a, b));
 
         internal static void Reset() { touching.Clear(); ignored = null; }
 

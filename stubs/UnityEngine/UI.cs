@@ -17,14 +17,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
     }
 }
@@ -41,7 +39,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color { get; set; } = Color.white;
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class Text : Graphic
@@ -54,7 +51,7 @@ namespace UnityEngine.UI
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1;
         /// <summary>The placeholder pictures are 100 by 100 pixels.</summary>
-        public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = new Vector2(100, 100); }
+        public void SetNativeSize() { if (sprite != null) ((RectTransform)transform).sizeDelta = new Vector2(100, 100); }
     }
 
     public class Selectable : Behaviour { }
