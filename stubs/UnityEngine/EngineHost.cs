@@ -259,7 +259,7 @@ namespace UnityEngine
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         bool engine = t.Assembly == typeof(Object).Assembly;
-                        if ((!engine && !f.IsPublic) || f.IsInitOnly || f.IsNotSerialized || f.FieldType.IsSubclassOf(typeof(Events.UnityEventBase))) continue;
+                        if ((!engine && !f.IsPublic) || f.IsInitOnly || f.FieldType.IsSubclassOf(typeof(Events.UnityEventBase))) continue;
                         f.SetValue(n, Remap(f.GetValue(c), map));
                     }
                 n.OnCloned();
