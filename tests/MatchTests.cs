@@ -269,4 +269,25 @@ public class MatchTests
         Assert.Equal(home, house.localPosition);
         Assert.True(house.GetComponent<Rigidbody>().isKinematic);
     }
+
+    [Fact]
+    public void SwallowedShipScoresAndSailsAgainFromWhereItBegan()
+    {
+        Game.Boot();
+        Game.Run("click Btn_Start");
+        var ship = EngineHost.Objects.First(go => go.name == "8001_ship").transform;
+        var home = ship.position;
+        Game.Run("wait 7.5");
+        Assert.NotEqual(home, ship.position);
+        Game.Player.HoleLevel = 6;
+        Game.Player.SetHole(6);
+        int score = Game.Player.Score;
+        Game.Player.transform.position = ship.position;
+        Game.Run("wait 1");
+        Assert.Equal(score + int.Parse(ConfigMgr.ScoreConfig["8001"][3]), Game.Player.Score);
+        Assert.True(ship.gameObject.activeSelf);
+        Assert.Equal(LayerMgr.Building, ship.gameObject.layer);
+        Game.Run("wait 1");
+        Assert.InRange(Vector3.Distance(home, ship.position), 0.5f, 5f);
+    }
 }
