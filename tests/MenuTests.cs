@@ -89,7 +89,9 @@ public class MenuTests
 
         Game.Run("click Btn_Skin3", "click Btn_Close");
         Assert.Equal(3, HoleDataMgr.UserData.CurSkin);
-        Game.Restart();
+        // Paused and then killed by the phone: the pause has saved it.
+        EngineHost.Pause(true);
+        Game.Boot(keepPrefs: true);
         Assert.Equal(3, HoleDataMgr.UserData.CurSkin);
         Assert.Equal("Skin3", Game.Menu.Mediator.Skin.SkinObj.name);
     }
