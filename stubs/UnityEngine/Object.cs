@@ -74,8 +74,7 @@ namespace UnityEngine
         {
             if (_active == value) return;
             bool before = activeInHierarchy;
-            if (!before && value) _active = true;
-            else if (before && !value) EngineHost.Deactivate(this);
+            if (before) EngineHost.Deactivate(this);
             _active = value;
             if (!before && activeInHierarchy) EngineHost.Activate(this);
         }
