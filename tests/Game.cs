@@ -63,6 +63,10 @@ static class Game
 
     public static BasePlayer Player => SceneMgr.Instance.Player;
 
+    /// <summary>The nearest active piece the player's hole may eat.</summary>
+    public static Transform NearestEdible() => Player.ChaseBuildings.Where(t => t.gameObject.activeInHierarchy)
+        .OrderBy(t => Vector3.Distance(t.position, Player.transform.position)).First();
+
     /// <summary>Drags the joystick so that the player's hole runs onto the point.</summary>
     public static void SteerTo(Vector3 point)
     {

@@ -130,9 +130,7 @@ public class MatchTests
         var screens = new List<string>();
         for (int i = 0; i < 40 && Game.Player.HoleLevel < 2; i++)
         {
-            var target = Game.Player.ChaseBuildings.Where(t => t.gameObject.activeInHierarchy)
-                .OrderBy(t => Vector3.Distance(t.position, Game.Player.transform.position)).First();
-            Game.SteerTo(target.position);
+            Game.SteerTo(Game.NearestEdible().position);
             screens.Add(Game.Run("wait 0.2", "screen"));
         }
         EventControl.RemvoeListener(owner);
@@ -169,8 +167,7 @@ public class MatchTests
         Game.StartMatch();
         for (int i = 0; i < 20 && Game.Player.Score == 0; i++)
         {
-            Game.SteerTo(Game.Player.ChaseBuildings.Where(t => t.gameObject.activeInHierarchy)
-                .OrderBy(t => Vector3.Distance(t.position, Game.Player.transform.position)).First().position);
+            Game.SteerTo(Game.NearestEdible().position);
             Game.Run("wait 0.2");
         }
         Assert.True(Game.Player.Score > 0);
