@@ -95,7 +95,7 @@ public static class Program
                 var item = Active<MonoBehaviour>(arg).SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     .Where(m => m.GetCustomAttribute<ContextMenu>()?.menuItem == rest).Select(m => (c, m))).FirstOrDefault();
                 if (item.m == null) Console.WriteLine("no menu item " + rest + " on " + arg);
-                else item.m.Invoke(item.c, null);
+                else EngineHost.Guard(() => item.m.Invoke(item.c, null));
                 break;
             case "screen":
                 Print(KEngine.UiRoot.uiRoot.transform, string.Empty);

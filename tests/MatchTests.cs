@@ -82,6 +82,13 @@ public class MatchTests
         Game.Boot();
         Game.StartMatch(2);
         Assert.Equal("<size=36>6个对手</size>", Text("Lab_DownTime"));
+        // Each rival chases a target of its own, so none stands on another's spot.
+        for (int i = 0; i < 5; i++)
+        {
+            Game.Run("wait 2");
+            var apart = PlayerPool.Players.Where(p => p != Game.Player && !p.IsDead).ToList();
+            Assert.All(apart, a => Assert.Single(apart, b => Vector3.Distance(a.transform.position, b.transform.position) < 1));
+        }
         Assert.Matches(@"Tr_Players/0/LabScore: 玩家级别:\d+ - \S+", Game.Run("screen"));
         var rival = PlayerPool.Players.First(p => p != Game.Player);
         rival.SetHole(5);
@@ -107,6 +114,7 @@ public class MatchTests
         }
         results = Game.Active<UiSurvivalSettlementPanel>();
         Assert.Equal("大吉大利", results.TitleLab.text);
+        Assert.DoesNotContain("[Error]", Game.Log);
         Assert.Equal("1", results.RankLab.text);
         Assert.False(results.BeEatLab.gameObject.activeSelf);
     }
@@ -200,6 +208,18 @@ public class MatchTests
         Assert.False(Game.Player.IsDead);
         Assert.False(grey.enabled);
         Assert.True(Game.Player.BlackHole.activeSelf);
+
+        // Steered onto a smaller rival, the player eats it, and its record keeps the kill.
+        Game.Player.HoleLevel = 10;
+        Game.Player.SetHole(10);
+        rival.MoveSpeed = 0;
+        rival.transform.position = Game.Player.transform.position + new Vector3(5, 0, 0);
+        Game.Run("drag 100 0 0.5");
+        Assert.True(rival.IsDead);
+        Assert.Equal("吞噬1个对手", hud.LabKillPlayer.text);
+        Game.SteerTo(Game.NearestEdible().position);
+        Game.Run("wait 0.5");
+        Assert.Equal(1, HoleDataMgr.UserData.KillMaxCount);
     }
 
     [Fact]
@@ -241,6 +261,9 @@ public class MatchTests
         Assert.Equal(10, tools.BuildingAreaList.Count);
         Assert.All(Enumerable.Range(0, 9), i => Assert.Equal(1, tools.Building.GetChild(i).childCount));
         Assert.DoesNotContain("prefab is null", Game.Log);
+        // Loading again over the laid-out areas throws; the start prints it and goes on.
+        Assert.Contains("[Error] System.ArgumentOutOfRangeException", Game.Run($"menu {scene} Load Buildings"));
+        Assert.Contains("> screen", Game.Run("screen"));
     }
 
     [Fact]
@@ -276,8 +299,19 @@ public class MatchTests
         var home = ship.position;
         Game.Run("wait 7.5");
         Assert.NotEqual(home, ship.position);
+        foreach (var rival in PlayerPool.Players.Where(p => p != Game.Player)) Object.Destroy(rival.gameObject);
         Game.Player.HoleLevel = 6;
         Game.Player.SetHole(6);
+        // Let go at the rim while it falls, it stands on the ground again and sails on.
+        Game.Player.transform.position = ship.position;
+        Game.Run("wait 0.06");
+        Assert.InRange(ship.position.y, -2f, -0.1f);
+        Game.Player.transform.position += new Vector3(60, 0, 0);
+        Game.Run("wait 0.1");
+        Assert.Equal(0, ship.position.y, 3);
+        var slipped = ship.position;
+        Game.Run("wait 0.5");
+        Assert.NotEqual(slipped, ship.position);
         int score = Game.Player.Score;
         Game.Player.transform.position = ship.position;
         Game.Run("wait 1");

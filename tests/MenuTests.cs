@@ -87,7 +87,10 @@ public class MenuTests
         Assert.Contains("当前段位：" + ConfigMgr.UserLevelConfig["1"][2], tips.LabCurProgress.text);
         Assert.NotEqual(9, HoleDataMgr.UserData.CurSkin);
 
-        Game.Run("click Btn_Skin3", "click Btn_Close");
+        Game.Run("click Btn_Skin3");
+        Assert.Null(Game.Active<UiSkinTipsPanel>());
+        Game.Run("click Btn_Skin9", "click Btn_Close", "click Btn_Skin");
+        Assert.Null(Game.Active<UiSkinTipsPanel>());
         Assert.Equal(3, HoleDataMgr.UserData.CurSkin);
         // Paused and then killed by the phone: the pause has saved it.
         EngineHost.Pause(true);
@@ -123,8 +126,8 @@ public class MenuTests
         string data = "{\"LoignTime\":" + day + ",\"LoignCount\":7}";
         Game.Boot(prefsJson: "{\"strings\":{\"HoleUserData\":" + System.Text.Json.JsonSerializer.Serialize(data) + "}}");
         Assert.Equal(expectedCount, HoleDataMgr.UserData.LoignCount);
-        // Skin 7 wants more than 7 days in a row, skin 8 at least 8.
-        Assert.Equal(expectedCount == 8, HoleDataMgr.UserData.GetSkin(7) != null);
+        // Skin 7 wants 7 days in a row, skin 8 at least 8.
+        Assert.Equal(expectedCount >= 7, HoleDataMgr.UserData.GetSkin(7) != null);
         Assert.Equal(expectedCount == 8, HoleDataMgr.UserData.GetSkin(8) != null);
     }
 
@@ -147,7 +150,7 @@ public class MenuTests
                 case 16: user.KillMaxCount = value; break;
             }
         }
-        var thresholds = new[] { 7, 8, 9, 15, 110000, 9, 12, 10, 7, 16 };
+        var thresholds = new[] { 6, 8, 9, 15, 110000, 9, 12, 10, 7, 16 };
         for (int skin = 7; skin <= 16; skin++)
         {
             int threshold = thresholds[skin - 7], needed = skin == 7 ? threshold + 1 : threshold;

@@ -11,9 +11,9 @@ namespace BlackHole
         public JoystickData Joystick = new JoystickData();
         private Vector3 _touchStart;
 
+        /// <summary>The hole moves before its overlap check, so a rival it runs onto is its own kill.</summary>
         protected override void Update()
         {
-            base.Update();
             if (Input.GetMouseButtonDown(0)) _touchStart = Input.mousePosition;
             Joystick.power = 0;
             if (Input.GetMouseButton(0))
@@ -24,9 +24,12 @@ namespace BlackHole
                 Joystick.angle360 = (Joystick.angle + 360) % 360;
                 Joystick.power = Mathf.Clamp01(drag.magnitude / 100f);
             }
-            if (!IsGameStart || IsDead || Joystick.power <= 0) return;
-            Vector3 direction = new Vector3(Mathf.Cos(Joystick.radians), 0, Mathf.Sin(Joystick.radians));
-            transform.position = SceneMgr.Instance.ClampInMap(transform.position + direction * MoveSpeed * Joystick.power * Time.deltaTime);
+            if (IsGameStart && !IsDead && Joystick.power > 0)
+            {
+                Vector3 direction = new Vector3(Mathf.Cos(Joystick.radians), 0, Mathf.Sin(Joystick.radians));
+                transform.position = SceneMgr.Instance.ClampInMap(transform.position + direction * MoveSpeed * Joystick.power * Time.deltaTime);
+            }
+            base.Update();
         }
     }
 }

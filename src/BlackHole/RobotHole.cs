@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 namespace BlackHole
@@ -28,7 +29,8 @@ namespace BlackHole
     }
 
     /// <summary>
-    /// Heads for the nearest active piece of ChaseBuildings within EateDistance, choosing again every
+    /// Heads for an active piece of ChaseBuildings within EateDistance, drawn at random so that rivals
+    /// do not share targets, choosing again every
     /// ActionLimitTime or when the piece is gone; with none in reach it roams to a point of the map.
     /// </summary>
     public class ChaseState : BaseState
@@ -64,20 +66,12 @@ namespace BlackHole
 
         private void Choose()
         {
-            float nearest = CommonData.EateDistance;
             _target = null;
             if (_hole.ChaseBuildings != null)
             {
-                foreach (var item in _hole.ChaseBuildings)
-                {
-                    if (item == null || !item.gameObject.activeInHierarchy) continue;
-                    float distance = Vector3.Distance(item.position, transform.position);
-                    if (distance < nearest)
-                    {
-                        nearest = distance;
-                        _target = item;
-                    }
-                }
+                var near = _hole.ChaseBuildings.Where(item => item != null && item.gameObject.activeInHierarchy
+                    && Vector3.Distance(item.position, transform.position) < CommonData.EateDistance).ToList();
+                if (near.Count > 0) _target = near[Random.Range(0, near.Count)];
             }
             if (_target == null)
             {

@@ -41,6 +41,7 @@ namespace BlackHole
             base.BtnClick(btn);
             if (btn.name == "Btn_Close" || btn.name == "Btn_BG")
             {
+                GetChildPanel<UiSkinTipsPanel>().Hide();
                 Hide();
                 (ParentPanel as UiMenuPanel).IsExistNewSkin();
             }
@@ -52,6 +53,7 @@ namespace BlackHole
                     GetChildPanel<UiSkinTipsPanel>().ShowSkinTips(btn.transform, id);
                     return;
                 }
+                GetChildPanel<UiSkinTipsPanel>().Hide();
                 HoleDataMgr.UserData.CurSkin = int.Parse(id);
                 ParentPanel.GetMediator<UiMenuMediator>().Skin.Change(HoleDataMgr.UserData.CurSkin);
                 Refresh();

@@ -93,7 +93,8 @@ namespace UnityEngine
             QualitySettings.Reset();
         }
 
-        static void Guard(Action a)
+        /// <summary>Runs a, printing what it throws (the inner exception of a reflected call) as an error.</summary>
+        public static void Guard(Action a)
         {
             try { a(); }
             catch (Exception e) { Debug.LogError((e is TargetInvocationException t ? t.InnerException : e).ToString()); }

@@ -72,7 +72,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves the bodies that are not kinematic, lands those whose layer meets layer 0 on the
-        /// ground plane, then sends the trigger messages for trigger boxes overlapping other boxes.
+        /// ground plane or put them back on it when partly sunk, then sends the trigger messages for
+        /// trigger boxes overlapping other boxes.
         /// </summary>
         internal static void Step(float dt)
         {
@@ -85,10 +86,10 @@ namespace UnityEngine
                 var box = rb.GetComponent<BoxCollider>();
                 float bottom = box ? box.Box().min.y : t.position.y;
                 t.position += v * dt;
-                float now = box ? box.Box().min.y : t.position.y;
-                if (bottom >= -0.01f && now < 0 && !GetIgnoreLayerCollision(rb.go.layer, 0))
+                var (low, high) = box ? box.Box() : (t.position, t.position);
+                if (low.y < 0 && (bottom >= -0.01f || high.y > 0) && !GetIgnoreLayerCollision(rb.go.layer, 0))
                 {
-                    t.position += new Vector3(0, -now, 0);
+                    t.position += new Vector3(0, -low.y, 0);
                     v = Vector3.zero;
                 }
                 rb.velocity = v;

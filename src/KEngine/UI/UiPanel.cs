@@ -78,9 +78,14 @@ namespace KEngine.UI
             Destroy(gameObject);
         }
 
+        /// <summary>
+        /// Hides the panel at once and destroys it at the end of the frame, so the rest of the frame
+        /// that closed it can still read its children.
+        /// </summary>
         public void CloseImmediate(bool playAnim)
         {
-            DestroyImmediate(gameObject);
+            gameObject.SetActive(false);
+            Destroy(gameObject);
         }
 
         /// <summary>
