@@ -30,8 +30,8 @@ namespace BlackHole
 
     /// <summary>
     /// Heads for an active piece of ChaseBuildings within EateDistance, drawn at random so that rivals
-    /// do not share targets, choosing again every
-    /// ActionLimitTime or when the piece is gone; with none in reach it roams to a point of the map.
+    /// do not share targets, choosing again every ActionLimitTime or when the piece is gone; with
+    /// none in reach it roams to a point of the map.
     /// </summary>
     public class ChaseState : BaseState
     {

@@ -72,8 +72,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves the bodies that are not kinematic, lands those whose layer meets layer 0 on the
-        /// ground plane or put them back on it when partly sunk, then sends the trigger messages for
-        /// trigger boxes overlapping other boxes.
+        /// ground plane, or puts them back on it when partly sunk, then sends the trigger messages
+        /// for trigger boxes overlapping other boxes.
         /// </summary>
         internal static void Step(float dt)
         {
