@@ -69,9 +69,9 @@ public class SceneTools : MonoBehaviour
 		list.Remove( Building );
 
 		List<string> areaList = new List<string>();
-		// One area name per line. Any trailing '\r' is kept here, which is why only the prefab
-		// path is trimmed.
-		string[] sss = Resources.Load<TextAsset>( "Config/buildingArea" ).text.Split('\n');
+		// One area name per line; empty lines are dropped. Any trailing '\r' is kept here, which
+		// is why only the prefab path is trimmed.
+		string[] sss = Resources.Load<TextAsset>( "Config/buildingArea" ).text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 		areaList.AddRange(sss);
 
 		LoadBuilding(list, areaList);

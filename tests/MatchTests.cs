@@ -261,6 +261,17 @@ public class MatchTests
         Assert.Equal(10, tools.BuildingAreaList.Count);
         Assert.All(Enumerable.Range(0, 9), i => Assert.Equal(1, tools.Building.GetChild(i).childCount));
         Assert.DoesNotContain("prefab is null", Game.Log);
+        // A config that ends with a newline gives no slot an empty name.
+        var areas = Resources.Load<TextAsset>("Config/buildingArea");
+        string lines = areas.text;
+        typeof(TextAsset).GetProperty("text").SetValue(areas, lines + "\n");
+        try
+        {
+            for (int i = 0; i < 3; i++)
+                Game.Run($"menu {scene} Clear Buildings", $"menu {scene} Load Buildings", $"menu {scene} Set Building Attribute");
+            Assert.DoesNotContain("[Error]", Game.Log);
+        }
+        finally { typeof(TextAsset).GetProperty("text").SetValue(areas, lines); }
         // Loading again over the laid-out areas throws; the start prints it and goes on.
         Assert.Contains("[Error] System.ArgumentOutOfRangeException", Game.Run($"menu {scene} Load Buildings"));
         Assert.Contains("> screen", Game.Run("screen"));

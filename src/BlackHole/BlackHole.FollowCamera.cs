@@ -1,3 +1,4 @@
+using System.Globalization;
 using DG.Tweening;
 using KEngine;
 using UnityEngine;
@@ -17,8 +18,8 @@ namespace BlackHole {
 
         public void DefaultSetting()
         {
-            // Kills cached tweens before resetting the view, so old camera moves cannot finish on
-            // top of it.
+            // Clears finished tweens, and below kills the camera's running moves, so they cannot
+            // finish on top of the reset view.
             DOTween.ClearCachedTweens();
             this.transform.position = new Vector3(55, 0, 39);
             this.transform.localScale = Vector3.one;
@@ -28,6 +29,7 @@ namespace BlackHole {
             {
                 SceneCamera = this.gameObject.GetComponentInChildren<Camera>();
             }
+            DOTween.Kill(SceneCamera.transform);
             SceneCamera.transform.localPosition = new Vector3(0, 25, -25);
             SceneCamera.fieldOfView = 60;
             SceneCamera.transform.localEulerAngles = new Vector3(45, 0, 0);
@@ -49,11 +51,11 @@ namespace BlackHole {
             if (!ConfigMgr.CameraConfig.TryGetValue(level.ToString(), out var values))
                 return;
 
-            Vector3 moveToPostion = new Vector3(0, float.Parse(values[1]), float.Parse(values[2]));
+            Vector3 moveToPostion = new Vector3(0, float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture));
             SceneCamera.transform.DOLocalMove(moveToPostion, 0.3f).SetEase(Ease.OutExpo);
-            Vector3 rotateToVec = new Vector3(float.Parse(values[3]), 0, 0);
+            Vector3 rotateToVec = new Vector3(float.Parse(values[3], CultureInfo.InvariantCulture), 0, 0);
             SceneCamera.transform.DORotate(rotateToVec, 0.2f).SetEase(Ease.Linear);
-            SceneCamera.fieldOfView = float.Parse(values[4]);
+            SceneCamera.fieldOfView = float.Parse(values[4], CultureInfo.InvariantCulture);
             // Level 3 gives a shadow distance of 120.
             QualitySettings.shadowDistance = 20 * level + 60;
         }

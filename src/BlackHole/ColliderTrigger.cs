@@ -22,10 +22,15 @@ namespace BlackHole {
             _enterPosition = _player.transform.position;
         }
         void OnTriggerStay(Collider c) {
-            // A dead hole releases objects still on its layer so they stop falling through.
+            // A dead hole releases objects still on its layer so they stop falling through, and
+            // restarts a car's or ship's AI.
             if (_player.IsDead) {
                 if (c.gameObject.layer == _player.gameObject.layer) {
                     c.gameObject.layer = 0;
+                    var car = c.gameObject.GetComponent<CarActor>();
+                    if (car != null) {
+                        car.StartAI();
+                    }
                 }
                 return;
             }

@@ -69,8 +69,8 @@ namespace BlackHole
             // group 600 units right, and ShowModelChooseBtn brings it back to this point.
             ModelChooseStartPos = (ObjRightDown.transform as RectTransform).anchoredPosition;
 
-            // An empty or null saved name shows a placeholder prompt. Whatever text is in the
-            // field gets saved as the name on start, so the placeholder can be saved too.
+            // An empty or null saved name shows a placeholder prompt. Whatever else is in the
+            // field gets saved as the name on start.
             InputName.text = string.IsNullOrEmpty(HoleDataMgr.UserData.UserName) ? "大神留个名吧" : HoleDataMgr.UserData.UserName;
 
             // The mediator is added after all fields are bound, and Show uses it. Show must not
@@ -92,7 +92,7 @@ namespace BlackHole
                 // loading panel sits under PopPanel, which survives the scene change, and it opens
                 // the play panel when loading finishes.
                 Hide();
-                HoleDataMgr.UserData.UserName = InputName.text;
+                HoleDataMgr.UserData.UserName = InputName.text == "大神留个名吧" ? string.Empty : InputName.text;
                 Mediator.Skin.gameObject.SetActive(false);
                 Singleton<AdsManager>.Instance.HideAds(Singleton<AdsManager>.Instance.bannerAds);
                 string[] scene_arr = new string[] { "City", "Haidao" };

@@ -58,6 +58,7 @@ namespace BlackHole
                 this.TitleLab.text = "游戏结束";
                 if (player != null)
                 {
+                    this.BeEatLab.gameObject.SetActive(true);
                     this.BeEatLab.text = string.Format("被<color=#{0}><size=80>{1}</size></color>吞了T_T", player.HoleColor.Trim(), player.PlayerName);
                 }
                 else

@@ -79,6 +79,15 @@ namespace DG.Tweening
             if (updater != null) updater.tweens.RemoveAll(t => !t.active);
         }
 
+        // Kills the running tweens made on targetOrId, where they stand; gives how many.
+        public static int Kill(object targetOrId)
+        {
+            if (updater == null) return 0;
+            var hit = updater.tweens.FindAll(t => t.active && t is Tweener w && ReferenceEquals(w.target, targetOrId));
+            hit.ForEach(t => t.active = false);
+            return hit.Count;
+        }
+
         // A tween put in a sequence is driven by the sequence only.
         internal static void Nest(Tween t)
         {
