@@ -23,7 +23,7 @@ namespace BlackHole
         /// <summary>
         /// 默认层
         /// </summary>
-        public int Layer = 8;
+        public int Layer = LayerMgr.Building;
 
         /// <summary>
         /// Runs before Start: sets the layer on every child, fixes Level for ground-level objects

@@ -79,7 +79,7 @@ namespace BlackHole {
             HoleRadius = 2;
             IsDead = false;
 
-            MoveSpeed = 10f;
+            MoveSpeed = CommonData.MinMoveSpeed;
             _trTongzi = this.transform.GetChildByName("Tongzi");
             HuangguanObj = this.transform.GetChildByName("Huangguan").gameObject;
             BlackHole = this.transform.GetChildByName("BlackHole").gameObject;
@@ -173,7 +173,7 @@ namespace BlackHole {
             if (CommonData.GameMode == 1)
             {
                 // Mode 1 revives after 5 seconds; mode 2 removes the hole.
-                Invoke("Resurrection", 5f);
+                Invoke("Resurrection", CommonData.ResurrectionTime);
             }
 
             if (CommonData.GameMode == 2)
@@ -212,7 +212,7 @@ namespace BlackHole {
             {
                 // The ColliderTrigger child always stays on layer 9, whatever layer the rest
                 // takes.
-                item.gameObject.layer = item.name == "ColliderTrigger" ? 9 : layer;
+                item.gameObject.layer = item.name == "ColliderTrigger" ? LayerMgr.Trigger : layer;
             }
         }
 
@@ -265,7 +265,7 @@ namespace BlackHole {
                 CurLevelExp = UpLevelExp;
                 SetHole(HoleLevel);
                 // Speed rises by 0.5 per level: 10 at level 1, 19.5 at level 20.
-                MoveSpeed = 10 + (HoleLevel - 1) * 0.5f;
+                MoveSpeed = CommonData.MinMoveSpeed + (HoleLevel - 1) * CommonData.AddMoveSpeed;
 
                 if (PlayerPool.IsPlayer(this))
                 {

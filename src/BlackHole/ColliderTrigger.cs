@@ -26,7 +26,7 @@ namespace BlackHole {
             // restarts a car's or ship's AI.
             if (_player.IsDead) {
                 if (c.gameObject.layer == _player.gameObject.layer) {
-                    c.gameObject.layer = 0;
+                    c.gameObject.layer = LayerMgr.Default;
                     var car = c.gameObject.GetComponent<CarActor>();
                     if (car != null) {
                         car.StartAI();
@@ -71,7 +71,7 @@ namespace BlackHole {
                 }
             }
             else {
-                c.gameObject.layer = 0;
+                c.gameObject.layer = LayerMgr.Default;
                 var car = c.gameObject.GetComponent<CarActor>();
                 if (car != null) {
                     car.StartAI();

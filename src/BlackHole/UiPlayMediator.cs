@@ -63,9 +63,9 @@ namespace BlackHole
                 }
                 if (_survivalDownTime)
                 {
-                    _downTimer.StartInvokeRepeating(15f, 1f, delegate {
+                    _downTimer.StartInvokeRepeating(CommonData.SurvivalModeEndDownTime, 1f, delegate {
                         // CurrentTime counts up, so b runs 15, 14, ... 0, one tick per second.
-                        float b = 15f - _downTimer.CurrentTime;
+                        float b = CommonData.SurvivalModeEndDownTime - _downTimer.CurrentTime;
                         this.UiPlayPanel.LabRestTimeTips.gameObject.SetActive(true);
                         this.UiPlayPanel.LabRestTimeTips.text = b + string.Empty;
                         AnimMgr.EnlargeAndShrink(this.UiPlayPanel.LabRestTimeTips.transform, 1.6f, 0.4f, null);
@@ -87,9 +87,9 @@ namespace BlackHole
             // SurvivalDownTimeFinish.
             if (CommonData.GameMode != 2)
             {
-                _downTimer.StartInvokeRepeating(120f, 1f, delegate {
+                _downTimer.StartInvokeRepeating(CommonData.GameEndDownTime, 1f, delegate {
                     // Remaining seconds, e.g. CurrentTime 75 gives a = 45 and the label 00:45.
-                    float a = 120f - _downTimer.CurrentTime;
+                    float a = CommonData.GameEndDownTime - _downTimer.CurrentTime;
                     // This is an exact equality check, so the 60 and 30 second notices each fire
                     // only on the tick that lands on that value.
                     if (Math.Abs((float) (a - 60f)) <= 0f)
@@ -126,11 +126,11 @@ namespace BlackHole
             CommonData.SetGameOver(true);
             if (CommonData.GameMode == 1)
             {
-                KEngine.UI.PanelRoot.WinPanel.NewChildPanel<UiSettlementPanel>("UI/UiSettlement/UiSettlementPanel", 0).Show();
+                KEngine.UI.PanelRoot.WinPanel.NewChildPanel<UiSettlementPanel>("UI/UiSettlement/UiSettlementPanel", LoadType.Resources).Show();
             }
             if (CommonData.GameMode == 2)
             {
-                KEngine.UI.PanelRoot.WinPanel.NewChildPanel<UiSurvivalSettlementPanel>("UI/UiSettlement/UiSurvivalSettlementPanel", 0).ShowResult(PlayerPool.GetPlayerRank(), player);
+                KEngine.UI.PanelRoot.WinPanel.NewChildPanel<UiSurvivalSettlementPanel>("UI/UiSettlement/UiSurvivalSettlementPanel", LoadType.Resources).ShowResult(PlayerPool.GetPlayerRank(), player);
             }
             this.UiPlayPanel.CloseImmediate(false);
             KEngine.EventControl.Dispatch(this, "GameOver");

@@ -30,7 +30,7 @@ namespace BlackHole
             base.Awake();
             // The start countdown panel is created here; the mediator's StartGame listens for its
             // Game_StartDownTimeFinish event.
-            base.NewChildPanel<UiPlayGameStartPanel>("UI/UiPlay/UiPlayGameStartPanel", 0).Show();
+            base.NewChildPanel<UiPlayGameStartPanel>("UI/UiPlay/UiPlayGameStartPanel", LoadType.Resources).Show();
             this.LabRestTimeTips = (Text) this.UIComponents["Lab_RestTimeTips"];
             this.LabKillPlayerTips = (Text) this.UIComponents["Lab_KillPlayerTips"];
             this.LabKillPlayer = (Text) this.UIComponents["Lab_KillCount"];

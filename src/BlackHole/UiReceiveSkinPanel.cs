@@ -37,7 +37,7 @@ namespace BlackHole {
         void AdsDone(string name)
         {
             // Only the result for this ad name grants the skin. Other ad completions are ignored.
-            if (name == "mingripifu")
+            if (name == AdsManager.ADS_get_skin)
             {
                 ParentPanel.GetMediator<UiMenuMediator>().ActiveReceiveSkinPanel(false);
                 HoleDataMgr.UserData.AddNewSkin(7, true);

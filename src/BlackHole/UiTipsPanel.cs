@@ -17,7 +17,7 @@ namespace BlackHole
         public override void Awake()
         {
             base.Awake();
-            base.NewChildPanel<UiSkinUnlockTipsPanel>("UI/UiTips/UiSkinUnlockTipsPanel", 0).Hide();
+            base.NewChildPanel<UiSkinUnlockTipsPanel>("UI/UiTips/UiSkinUnlockTipsPanel", LoadType.Resources).Hide();
             EventControl.AddListener<int>(this, "Skin_Unlock", new Action<int>(this.SkinUnlock));
         }
 
