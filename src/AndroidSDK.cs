@@ -35,8 +35,7 @@ public class AndroidSDK : ISDK
 
 	public bool IsShowAds(string name)
 	{
-		bool state = mSoulSDKClass.CallStatic<bool>("isAdsReady",new object[]{name});
-		return state;
+		return mSoulSDKClass.CallStatic<bool>("isAdsReady", name);
 	}
 
 	public void hideWithScene(string name)
@@ -47,8 +46,7 @@ public class AndroidSDK : ISDK
 	public bool hasNotchInScreen ()
 	{
 		Debug.Log("android has not in screen");
-		bool state = mSoulSDKClass.CallStatic<bool>( "hasNotchInScreen" );
-		return state;
+		return mSoulSDKClass.CallStatic<bool>( "hasNotchInScreen" );
 	}
 
 
@@ -64,7 +62,6 @@ public class AndroidSDK : ISDK
 	}
 	public string GetMetaValue (string name)
 	{
-		string metaValue = mSoulSDKClass.CallStatic<string> ( "getMetaData" ,  sJavaObject ,name );
-		return metaValue;
+		return mSoulSDKClass.CallStatic<string> ( "getMetaData" ,  sJavaObject ,name );
 	}
 }

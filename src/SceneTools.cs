@@ -71,15 +71,13 @@ public class SceneTools : MonoBehaviour
 		List<string> areaList = new List<string>();
 		// One area name per line; empty lines are dropped. Any trailing '\r' is kept here, which
 		// is why only the prefab path is trimmed.
-		string[] sss = Resources.Load<TextAsset>( "Config/buildingArea" ).text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
-		areaList.AddRange(sss);
+		areaList.AddRange(Resources.Load<TextAsset>( "Config/buildingArea" ).text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
 
 		LoadBuilding(list, areaList);
 
 		//街道挡板
 
-		var ret = UnityEngineExtend.CreateLocalChild(gameObject, Resources.Load<GameObject>("Prefabs/Buildings/Streetlamp"));
-		BuildingAreaList.Add(ret.transform);
+		BuildingAreaList.Add(UnityEngineExtend.CreateLocalChild(gameObject, Resources.Load<GameObject>("Prefabs/Buildings/Streetlamp")).transform);
 	}
 
 	//获得人物位置
@@ -166,8 +164,7 @@ public class SceneTools : MonoBehaviour
 				t.tag = "building";
 				// Example: a name starting with "3" gives mass 3 and drag 3. The body stays
 				// kinematic, so it does not move under physics here.
-				int num = int.Parse(level);
-				rig.mass = num;
+				rig.mass = int.Parse(level);
 				rig.isKinematic = true;
 				rig.drag = rig.mass;
 			}

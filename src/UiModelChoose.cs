@@ -71,20 +71,20 @@ public class UIModelChoose : UiPanel
 
     protected void SetHighLight(Transform Tr)
     {
-        Transform HighLight1, HighLight2;
+        Transform otherTr;
 
         // Any name other than "Tr_1" counts as mode 2, so "Tr_1" is the one dimmed.
         if (Tr.name == "Tr_1")
         {
-            HighLight2 = TrContent.GetChildByName("Tr_2");
+            otherTr = TrContent.GetChildByName("Tr_2");
         }
         else
         {
-            HighLight2 = TrContent.GetChildByName("Tr_1");
+            otherTr = TrContent.GetChildByName("Tr_1");
         }
 
         HighLight(Tr);
-        HighLight(HighLight2, false);
+        HighLight(otherTr, false);
     }
 
     protected void HighLight(Transform Tr, bool HighLight = true)

@@ -233,7 +233,6 @@ namespace BlackHole {
 
                     if (!ConfigMgr.ScoreConfig.TryGetValue(key, out string[] values)) return;
                     int score = int.Parse(values[3]);
-                    int curExp = Score;
                     Score = Score + score;
                     if (this.gameObject.name == SceneMgr.Instance.Player.gameObject.name)
                     {

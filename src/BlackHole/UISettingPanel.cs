@@ -49,14 +49,14 @@ namespace BlackHole
             if (btn.name == "Btn_Graphic")
             {
                 // A stored value not in Level is reset to the middle entry, 3.
-                int num = Level.IndexOf(HoleDataMgr.UserData.setting.GraphicLevel);
-                if (num == -1)
+                int index = Level.IndexOf(HoleDataMgr.UserData.setting.GraphicLevel);
+                if (index == -1)
                 {
-                    num = 1;
-                    HoleDataMgr.UserData.setting.GraphicLevel = Level[num];
+                    index = 1;
+                    HoleDataMgr.UserData.setting.GraphicLevel = Level[index];
                 }
                 // Steps through low, middle, high and back to low: index 2 gives (2+1)%3 = 0.
-                int key = (num + 1) % this.graphicDic.Count;
+                int key = (index + 1) % this.graphicDic.Count;
                 HoleDataMgr.UserData.setting.GraphicLevel = Level[key % Level.Count];
                 this.Lab_GraphicLevel.text = this.graphicDic[key];
                 // Lighting is turned off only at the low level.
@@ -96,16 +96,16 @@ namespace BlackHole
         /// </summary>
         protected void Register()
         {
-            this.ShockSwitch.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.Shock_OnValueChanged));
+            this.ShockSwitch.onValueChanged.AddListener(this.Shock_OnValueChanged);
         }
 
         /// <summary>
         /// Applies a stored level without the panel; an unknown value falls back to the middle
         /// entry, 3.
         /// </summary>
-        public static void SetGraphicLevel(int L)
+        public static void SetGraphicLevel(int level)
         {
-            int index = Level.IndexOf(L);
+            int index = Level.IndexOf(level);
             if (index == -1)
             {
                 index = 1;

@@ -29,12 +29,12 @@ namespace BlackHole
             _downTimer = base.gameObject.AddComponent<Timer>();
             // Every listener is registered under this object, and OnDestroy removes them all at
             // once.
-            KEngine.EventControl.AddListener<int>(this, "ScoreUpdate", new Action<int>(this.FlapText));
-            KEngine.EventControl.AddListener<int, BlackHole.BasePlayer>(this, "KillPlayer", new Action<int, BlackHole.BasePlayer>(this.KillPlayer));
-            KEngine.EventControl.AddListener<int>(this, "HoleUp", new Action<int>(this.HoleUp));
-            KEngine.EventControl.AddListener<BlackHole.BasePlayer>(this, "IsDead", new Action<BlackHole.BasePlayer>(this.IsDead));
-            KEngine.EventControl.AddListener(this, "Game_StartDownTimeFinish", new Action(this.StartGame));
-            KEngine.EventControl.AddListener(this, "Game_SurvivalDownTimeFinish", new Action(this.SurvivalDownTimeFinish));
+            EventControl.AddListener<int>(this, "ScoreUpdate", this.FlapText);
+            EventControl.AddListener<int, BasePlayer>(this, "KillPlayer", this.KillPlayer);
+            EventControl.AddListener<int>(this, "HoleUp", this.HoleUp);
+            EventControl.AddListener<BasePlayer>(this, "IsDead", this.IsDead);
+            EventControl.AddListener(this, "Game_StartDownTimeFinish", this.StartGame);
+            EventControl.AddListener(this, "Game_SurvivalDownTimeFinish", this.SurvivalDownTimeFinish);
         }
 
         /// <summary>
@@ -64,12 +64,12 @@ namespace BlackHole
                 if (_survivalDownTime)
                 {
                     _downTimer.StartInvokeRepeating(CommonData.SurvivalModeEndDownTime, 1f, delegate {
-                        // CurrentTime counts up, so b runs 15, 14, ... 0, one tick per second.
-                        float b = CommonData.SurvivalModeEndDownTime - _downTimer.CurrentTime;
+                        // CurrentTime counts up, so restTime runs 15, 14, ... 0, one tick per second.
+                        float restTime = CommonData.SurvivalModeEndDownTime - _downTimer.CurrentTime;
                         this.UiPlayPanel.LabRestTimeTips.gameObject.SetActive(true);
-                        this.UiPlayPanel.LabRestTimeTips.text = b + string.Empty;
+                        this.UiPlayPanel.LabRestTimeTips.text = restTime + string.Empty;
                         AnimMgr.EnlargeAndShrink(this.UiPlayPanel.LabRestTimeTips.transform, 1.6f, 0.4f, null);
-                        if (b <= 0f)
+                        if (restTime <= 0f)
                         {
                             // Ending the round with null gives the survival results no devourer to
                             // name.
@@ -88,28 +88,28 @@ namespace BlackHole
             if (CommonData.GameMode != 2)
             {
                 _downTimer.StartInvokeRepeating(CommonData.GameEndDownTime, 1f, delegate {
-                    // Remaining seconds, e.g. CurrentTime 75 gives a = 45 and the label 00:45.
-                    float a = CommonData.GameEndDownTime - _downTimer.CurrentTime;
+                    // Remaining seconds, e.g. CurrentTime 75 gives restTime = 45 and the label 00:45.
+                    float restTime = CommonData.GameEndDownTime - _downTimer.CurrentTime;
                     // This is an exact equality check, so the 60 and 30 second notices each fire
                     // only on the tick that lands on that value.
-                    if (Math.Abs((float) (a - 60f)) <= 0f)
+                    if (Math.Abs(restTime - 60f) <= 0f)
                     {
                         this.RestTimeTipsShow(60);
                     }
-                    if (Math.Abs((float) (a - 30f)) <= 0f)
+                    if (Math.Abs(restTime - 30f) <= 0f)
                     {
                         this.RestTimeTipsShow(30);
                     }
-                    this.UiPlayPanel.LabDownTime.text = this.TimeStr((int) (a / 60f)) + ":" + this.TimeStr((int) (a % 60f));
+                    this.UiPlayPanel.LabDownTime.text = this.TimeStr((int) (restTime / 60f)) + ":" + this.TimeStr((int) (restTime % 60f));
                     // For the last ten seconds, a large pulsing digit is shown on top of the mm:ss
                     // label.
-                    if (a <= 10f)
+                    if (restTime <= 10f)
                     {
                         this.UiPlayPanel.LabRestTimeTips.gameObject.SetActive(true);
-                        this.UiPlayPanel.LabRestTimeTips.text = a + string.Empty;
+                        this.UiPlayPanel.LabRestTimeTips.text = restTime + string.Empty;
                         AnimMgr.EnlargeAndShrink(this.UiPlayPanel.LabRestTimeTips.transform, 1.6f, 0.4f, null);
                     }
-                    if (a <= 0f)
+                    if (restTime <= 0f)
                     {
                         this.EndGame(null);
                     }
@@ -144,7 +144,7 @@ namespace BlackHole
             }
             this.UiPlayPanel.TrHoleUp.localPosition = new Vector3(0f, 100f, 0f);
             this.UiPlayPanel.TrHoleUp.gameObject.SetActive(true);
-            this.UiPlayPanel.TrHoleUp.DOLocalMoveY(400f, 0.6f, false).SetEase<Tweener>(Ease.OutExpo).OnComplete(() => this.UiPlayPanel.TrHoleUp.gameObject.SetActive(false));
+            this.UiPlayPanel.TrHoleUp.DOLocalMoveY(400f, 0.6f, false).SetEase(Ease.OutExpo).OnComplete(() => this.UiPlayPanel.TrHoleUp.gameObject.SetActive(false));
             // Each growth level hands the level to the scene tools, which may switch off shadow
             // casting.
             UnitySingleton<SceneMgr>.Instance.SceneTools.OffShadowCast(level);
@@ -155,7 +155,7 @@ namespace BlackHole
             if (CommonData.GameMode == 1)
             {
                 this.UiPlayPanel.ObjResurrection.SetActive(true);
-                KEngine.UnityEngineExtend.GetTextByName(this.UiPlayPanel.ObjResurrection, "KilledLabel").text = string.Format("被<color=#{0}><size=48>{1}</size></color>吞了T_T", tmpPlayer.HoleColor.Trim(), tmpPlayer.PlayerName);
+                this.UiPlayPanel.ObjResurrection.GetTextByName("KilledLabel").text = string.Format("被<color=#{0}><size=48>{1}</size></color>吞了T_T", tmpPlayer.HoleColor.Trim(), tmpPlayer.PlayerName);
                 // A 3 s DOScale back to the scale the object already has is used only as a timer
                 // to hide the devoured notice.
                 base.transform.DOScale(Vector3.one, 3f).OnComplete(() => this.UiPlayPanel.ObjResurrection.SetActive(false));
@@ -176,7 +176,7 @@ namespace BlackHole
             Transform trKillPlayerTips = this.UiPlayPanel.TrKillPlayerTips;
             trKillPlayerTips.gameObject.SetActive(true);
             trKillPlayerTips.localPosition = new Vector3(0f, 50f, 0f);
-            trKillPlayerTips.DOLocalMoveY(330f, 1f, false).SetEase<Tweener>(Ease.OutExpo).OnComplete(() => trKillPlayerTips.gameObject.SetActive(false));
+            trKillPlayerTips.DOLocalMoveY(330f, 1f, false).SetEase(Ease.OutExpo).OnComplete(() => trKillPlayerTips.gameObject.SetActive(false));
         }
 
         private void RestTimeTipsShow(int time)
@@ -185,7 +185,7 @@ namespace BlackHole
             Transform child = this.UiPlayPanel.TrRestTimeTips.Find("RestTimeTips");
             child.gameObject.SetActive(true);
             AnimMgr.EnlargeAndCancleByOver(child, 1f, 0.6f, 1f, null);
-            KEngine.UnityEngineExtend.GetTextByName(this.UiPlayPanel.TrRestTimeTips, "RestTimeTipsLabel").text = string.Format("{0}秒", time);
+            this.UiPlayPanel.TrRestTimeTips.GetTextByName("RestTimeTipsLabel").text = string.Format("{0}秒", time);
         }
 
         private string TimeStr(int time)
@@ -208,7 +208,7 @@ namespace BlackHole
             GameObject go = base.gameObject.CreateLocalChild(this.FlapTextPrefab);
             go.GetComponentInChildren<Text>().text = "+" + score;
             go.transform.localPosition = new Vector3(0f, 100f, 0f);
-            go.transform.DOLocalMoveY(180f, 0.6f, false).SetEase<Tweener>(Ease.OutExpo).OnComplete(() => {
+            go.transform.DOLocalMoveY(180f, 0.6f, false).SetEase(Ease.OutExpo).OnComplete(() => {
                 go.SetActive(false);
                 Destroy(go);
             });
@@ -221,7 +221,7 @@ namespace BlackHole
                     _isVibrating = true;
                     Singleton<SDKManager>.Instance.Vibrate(50);
                     // A no-op scale tween used as a 0.05 s timer to clear the throttle flag.
-                    base.transform.DOScale(Vector3.one, 0.05f).SetEase<Tweener>(Ease.OutCirc).OnComplete(() => _isVibrating = false);
+                    base.transform.DOScale(Vector3.one, 0.05f).SetEase(Ease.OutCirc).OnComplete(() => _isVibrating = false);
                 }
             }
         }

@@ -116,26 +116,26 @@ namespace BlackHole
 
         private void UpdateItemInfo(int cnt, Transform tr, BasePlayer tmpPlayer)
         {
-            Text textByName = KEngine.UnityEngineExtend.GetTextByName(tr, "LabScore");
+            Text labScore = tr.GetTextByName("LabScore");
             if (CommonData.GameMode == 1)
             {
-                textByName.text = string.Format("{0} - {1}分  {2}", cnt + 1, tmpPlayer.Score, tmpPlayer.PlayerName);
+                labScore.text = string.Format("{0} - {1}分  {2}", cnt + 1, tmpPlayer.Score, tmpPlayer.PlayerName);
             }
             if (CommonData.GameMode == 2)
             {
-                textByName.text = string.Format("玩家级别:{0} - {1}", tmpPlayer.HoleLevel, tmpPlayer.PlayerName);
+                labScore.text = string.Format("玩家级别:{0} - {1}", tmpPlayer.HoleLevel, tmpPlayer.PlayerName);
             }
             if (tmpPlayer.PlayerName == HoleDataMgr.UserData.UserName)
             {
-                KEngine.UnityEngineExtend.GetChildByName(tr, "ColorImage").gameObject.SetActive(true);
+                tr.GetChildByName("ColorImage").gameObject.SetActive(true);
                 // Highlight alpha 0.7058824 is 180/255.
-                KEngine.UnityEngineExtend.GetImageByName(tr, "ColorImage").color = new Color(tmpPlayer.SkinColor.r, tmpPlayer.SkinColor.g, tmpPlayer.SkinColor.b, 0.7058824f);
-                textByName.color = Color.white;
+                tr.GetImageByName("ColorImage").color = new Color(tmpPlayer.SkinColor.r, tmpPlayer.SkinColor.g, tmpPlayer.SkinColor.b, 0.7058824f);
+                labScore.color = Color.white;
             }
             else
             {
-                KEngine.UnityEngineExtend.GetChildByName(tr, "ColorImage").gameObject.SetActive(false);
-                textByName.color = tmpPlayer.SkinColor;
+                tr.GetChildByName("ColorImage").gameObject.SetActive(false);
+                labScore.color = tmpPlayer.SkinColor;
             }
         }
     }

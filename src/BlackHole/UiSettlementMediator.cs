@@ -19,30 +19,30 @@ namespace BlackHole
         /// </summary>
         private void ShowPlayersRank()
         {
-            KEngine.UnityEngineExtend.GetTextByName(base.gameObject, "Lab_Title").text = "吃鸡狂魔";
-            Transform childByName = KEngine.UnityEngineExtend.GetChildByName(base.transform, "Tr_ItemGrid");
+            base.gameObject.GetTextByName("Lab_Title").text = "吃鸡狂魔";
+            Transform trItemGrid = base.transform.GetChildByName("Tr_ItemGrid");
             for (int i = 0; i < PlayerPool.GetPlayers().Count; i++)
             {
                 if (i >= 7)
                 {
                     continue;
                 }
-                Transform trans = childByName.Find(i + string.Empty);
+                Transform trans = trItemGrid.Find(i + string.Empty);
                 BasePlayer player = PlayerPool.GetPlayers()[i];
-                KEngine.UnityEngineExtend.GetTextByName(trans, "LabScore").text = player.Score + "分  " + player.PlayerName;
-                KEngine.UnityEngineExtend.GetTextByName(trans, "LabScore").color = player.SkinColor;
+                trans.GetTextByName("LabScore").text = player.Score + "分  " + player.PlayerName;
+                trans.GetTextByName("LabScore").color = player.SkinColor;
                 if (player.PlayerName == HoleDataMgr.UserData.UserName)
                 {
                     // The title is chosen by the local player's zero-based rank.
-                    KEngine.UnityEngineExtend.GetTextByName(base.gameObject, "Lab_Title").text = ConfigMgr.Titles[i];
+                    base.gameObject.GetTextByName("Lab_Title").text = ConfigMgr.Titles[i];
                     HoleDataMgr.UserData.SetMaxScore(player.Score);
-                    KEngine.UnityEngineExtend.GetChildByName(trans, "BlockImage").gameObject.SetActive(true);
-                    KEngine.UnityEngineExtend.GetImageByName(trans, "BlockImage").color = new Color(player.SkinColor.r, player.SkinColor.g, player.SkinColor.b, 0.47058824f);
-                    KEngine.UnityEngineExtend.GetTextByName(trans, "LabScore").color = Color.white;
+                    trans.GetChildByName("BlockImage").gameObject.SetActive(true);
+                    trans.GetImageByName("BlockImage").color = new Color(player.SkinColor.r, player.SkinColor.g, player.SkinColor.b, 0.47058824f);
+                    trans.GetTextByName("LabScore").color = Color.white;
                     UnitySingleton<SceneMgr>.Instance.lastRank = i + 1;
                     // The reward is read from the number in the row's own label, so that label
                     // must hold an integer.
-                    int wjx = int.Parse(KEngine.UnityEngineExtend.GetTextByName(trans, "LabWjx").text);
+                    int wjx = int.Parse(trans.GetTextByName("LabWjx").text);
                     UiMenuMediator mediator = KEngine.UI.PanelRoot.WinPanel.GetChildPanel<UiMenuPanel>().Mediator;
                     mediator.AddExp(wjx);
                     Singleton<SDKManager>.Instance.EventResult(mediator.Level.ToString(), (i + 1).ToString());

@@ -26,12 +26,12 @@ namespace BlackHole
             base.Show();
             if (ConfigMgr.SkinConfig.ContainsKey(skinId.ToString()))
             {
-                string[] strArray = ConfigMgr.SkinConfig[skinId.ToString()];
+                string[] skinArr = ConfigMgr.SkinConfig[skinId.ToString()];
                 // Column 7 names the skin prefab and column 3 holds the notice text.
-                GameObject obj2 = Resources.Load<GameObject>("Prefabs/UiSkins/" + strArray[7]);
-                this.SkinImage.sprite = obj2.GetComponent<Image>().sprite;
+                GameObject uiSkin = Resources.Load<GameObject>("Prefabs/UiSkins/" + skinArr[7]);
+                this.SkinImage.sprite = uiSkin.GetComponent<Image>().sprite;
                 this.SkinImage.SetNativeSize();
-                this.ContentLab.text = strArray[3];
+                this.ContentLab.text = skinArr[3];
                 AnimMgr.EnlargeAndCancleByOver(base.transform, 1f, 0.2f, 3f, callback);
             }
         }

@@ -18,7 +18,7 @@ namespace BlackHole
         {
             base.Awake();
             base.NewChildPanel<UiSkinUnlockTipsPanel>("UI/UiTips/UiSkinUnlockTipsPanel", LoadType.Resources).Hide();
-            EventControl.AddListener<int>(this, "Skin_Unlock", new Action<int>(this.SkinUnlock));
+            EventControl.AddListener<int>(this, "Skin_Unlock", this.SkinUnlock);
         }
 
         private void SkinUnlock(int skinId)
