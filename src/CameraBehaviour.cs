@@ -53,7 +53,7 @@ public class CameraBehaviour : MonoBehaviour
     {
         // Also clears the arrows, so none are left on the canvas after this camera is gone.
         OnGameOver();
-        EventControl.RemvoeListener(this);
+        EventControl.RemoveListener(this);
     }
 
     private void OnGameStart(int value)
@@ -216,9 +216,9 @@ public class CameraBehaviour : MonoBehaviour
                     SetOthersAt(player.transform.position, item.transform.position, _dict[item]);
 
                     // 如果不在视野范围内（判断其他玩家是否在视野范围内）
-                    bool isInoViewport = IsInViewport(item.transform.position);
+                    bool isInViewport = IsInViewport(item.transform.position);
                     // An arrow shows only while its rival is off-screen.
-                    _dict[item].SetActive(!isInoViewport);
+                    _dict[item].SetActive(!isInViewport);
                 }
             }
         }

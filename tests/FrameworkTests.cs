@@ -61,19 +61,19 @@ public class FrameworkTests
         System.Action<int> one = n => got.Add("one " + n);
         EventControl.AddListener(first, "Test", one);
         EventControl.AddListener<int, string>(second, "Pair", (n, s) => got.Add(s + n));
-        EventControl.AddListener<int>(second, "Test", n => { got.Add("two " + n); EventControl.RemvoeListener(component); });
+        EventControl.AddListener<int>(second, "Test", n => { got.Add("two " + n); EventControl.RemoveListener(component); });
         EventControl.AddListener<int>(component, "Test", n => got.Add("gone " + n));
         EventControl.Dispatch(this, "Test", 3);
         EventControl.Dispatch(this, "Pair", 4, "p");
         Assert.Equal(new[] { "one 3", "two 3", "p4" }, got);
 
         got.Clear();
-        EventControl.RemvoeListener<int>(first, "Test", one);
+        EventControl.RemoveListener<int>(first, "Test", one);
         EventControl.AddListener<int>(component, "Test", n => got.Add("destroyed " + n));
         Object.DestroyImmediate(component.gameObject);
         EventControl.Dispatch(this, "Test", 5);
         Assert.Equal(new[] { "two 5" }, got);
-        EventControl.RemvoeListener(second);
+        EventControl.RemoveListener(second);
     }
 
     [Fact]

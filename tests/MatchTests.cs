@@ -141,7 +141,7 @@ public class MatchTests
             Game.SteerTo(Game.NearestEdible().position);
             screens.Add(Game.Run("wait 0.2", "screen"));
         }
-        EventControl.RemvoeListener(owner);
+        EventControl.RemoveListener(owner);
         var scoreValues = ConfigMgr.ScoreConfig.Values.Select(r => int.Parse(r[3])).ToList();
         Assert.All(scores, s => Assert.Contains(s, scoreValues));
         Assert.Equal(before + scores.Sum(), Game.Player.Score);

@@ -21,7 +21,7 @@ namespace BlackHole
         /// Grows from 0 to scale, stays for stay seconds (a no-op scale as the wait), then
         /// deactivates the object.
         /// </summary>
-        public static void EnlargeAndCancleByOver(Transform tr, float scale, float time, float stay, Action callback)
+        public static void EnlargeAndCancelByOver(Transform tr, float scale, float time, float stay, Action callback)
         {
             tr.localScale = Vector3.zero;
             Sequence seq = DOTween.Sequence();

@@ -10,7 +10,7 @@ namespace BlackHole
     {
         private const float NotchHeight = 60f;
 
-        public void ChangeTopAchor(Transform tr, float offset)
+        public void ChangeTopAnchor(Transform tr, float offset)
         {
             if (!Singleton<SDKManager>.Instance.HasNotchInScreen()) return;
             RectTransform rt = (RectTransform)tr;

@@ -18,7 +18,7 @@ namespace BlackHole
             }
             if (btn.name == "Btn_Video")
             {
-                EventControl.RemvoeListener<string>(this, "AdsDone", AdsDone);
+                EventControl.RemoveListener<string>(this, "AdsDone", AdsDone);
                 EventControl.AddListener<string>(this, "AdsDone", AdsDone);
                 Singleton<AdsManager>.Instance.ShowAds(Singleton<AdsManager>.Instance.removeAdsAds);
             }
@@ -36,7 +36,7 @@ namespace BlackHole
         public override void OnDestroy()
         {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace BlackHole
             {
                 GetChildPanel<UiSkinTipsPanel>().Hide();
                 Hide();
-                (ParentPanel as UiMenuPanel).IsExistNewSkin();
+                (ParentPanel as UiMenuPanel).UpdateNewSkinTag();
             }
             else if (btn.name.StartsWith("Btn_Skin"))
             {

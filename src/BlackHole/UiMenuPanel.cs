@@ -51,7 +51,7 @@ namespace BlackHole
             UserExpPanel = (GameObject)UIComponents["Obj_Anchor_LeftUp"];
             AdsBtnObj = (GameObject)UIComponents["Obj_HideAds"];
             ReceiveBtnObj = ((Button)UIComponents["Btn_Receive"]).gameObject;
-            // The receive-skin button stays hidden until IsExistNewSkin shows it when skin 7 is
+            // The receive-skin button stays hidden until UpdateNewSkinTag shows it when skin 7 is
             // missing and the ad manager allows it.
             ReceiveBtnObj.SetActive(false);
             TrBedge = (Transform)UIComponents["Tr_Bedge"];
@@ -163,14 +163,13 @@ namespace BlackHole
             Singleton<AdsManager>.Instance.ShowAds(Singleton<AdsManager>.Instance.bannerAds);
             AdsBtnObj.SetActive(Singleton<AdsManager>.Instance.CanShowRemoveAdsBtn);
             Time.timeScale = 1;
-            IsExistNewSkin();
+            UpdateNewSkinTag();
         }
 
         /// <summary>
-        /// Despite its name, this returns nothing. It updates the receive-skin button and the
-        /// new-unlock counter badge.
+        /// Updates the receive-skin button and the new-unlock counter badge.
         /// </summary>
-        public void IsExistNewSkin()
+        public void UpdateNewSkinTag()
         {
             // If skin 7 is missing and the ad manager does not allow the button, the button keeps
             // its current state.
@@ -209,7 +208,7 @@ namespace BlackHole
 
         /// <summary>
         /// This clears the NewUnlock flag on every skin, but hides only the tag image. The count
-        /// label stays until IsExistNewSkin runs again.
+        /// label stays until UpdateNewSkinTag runs again.
         /// </summary>
         public void ClearNewSkinTag()
         {
@@ -278,7 +277,7 @@ namespace BlackHole
         public override void OnDestroy()
         {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

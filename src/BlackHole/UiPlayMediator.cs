@@ -184,7 +184,7 @@ namespace BlackHole
             this.UiPlayPanel.TrRestTimeTips.HideAllChild();
             Transform child = this.UiPlayPanel.TrRestTimeTips.Find("RestTimeTips");
             child.gameObject.SetActive(true);
-            AnimMgr.EnlargeAndCancleByOver(child, 1f, 0.6f, 1f, null);
+            AnimMgr.EnlargeAndCancelByOver(child, 1f, 0.6f, 1f, null);
             this.UiPlayPanel.TrRestTimeTips.GetTextByName("RestTimeTipsLabel").text = string.Format("{0}秒", time);
         }
 
@@ -229,7 +229,7 @@ namespace BlackHole
         public override void OnDestroy()
         {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

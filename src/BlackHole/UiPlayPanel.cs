@@ -54,15 +54,15 @@ namespace BlackHole
         public override void Start()
         {
             base.Start();
-            ScreenAdapter.Instance.ChangeTopAchor(this.TopLeft.transform, 0);
-            ScreenAdapter.Instance.ChangeTopAchor(this.TopRight.transform, 0);
+            ScreenAdapter.Instance.ChangeTopAnchor(this.TopLeft.transform, 0);
+            ScreenAdapter.Instance.ChangeTopAnchor(this.TopRight.transform, 0);
         }
 
         public override void Update()
         {
             base.Update();
             // The ranking is rebuilt every frame from the player order PlayerPool returns.
-            this.UpdatePlayerdScore(PlayerPool.GetPlayers());
+            this.UpdatePlayerScore(PlayerPool.GetPlayers());
         }
 
         public void ActivePlayerPanel(bool state)
@@ -71,7 +71,7 @@ namespace BlackHole
             this.TopRight.SetActive(state);
         }
 
-        public void UpdatePlayerdScore(List<BasePlayer> list)
+        public void UpdatePlayerScore(List<BasePlayer> list)
         {
             if (CommonData.GameMode == 2)
             {

@@ -27,7 +27,7 @@ namespace BlackHole {
             {
                 // Removing the listener before adding it keeps repeated taps from stacking more
                 // than one AdsDone handler.
-                EventControl.RemvoeListener<string>(this, "AdsDone", AdsDone);
+                EventControl.RemoveListener<string>(this, "AdsDone", AdsDone);
                 EventControl.AddListener<string>(this, "AdsDone", AdsDone);
                 Singleton<AdsManager>.Instance.ShowAds(Singleton<AdsManager>.Instance.getSkinAds);
             }
@@ -41,7 +41,7 @@ namespace BlackHole {
             {
                 ParentPanel.GetMediator<UiMenuMediator>().ActiveReceiveSkinPanel(false);
                 HoleDataMgr.UserData.AddNewSkin(7, true);
-                (ParentPanel as UiMenuPanel).IsExistNewSkin();
+                (ParentPanel as UiMenuPanel).UpdateNewSkinTag();
             }
         }
     }

@@ -32,7 +32,7 @@ namespace BlackHole
                 this.SkinImage.sprite = uiSkin.GetComponent<Image>().sprite;
                 this.SkinImage.SetNativeSize();
                 this.ContentLab.text = skinArr[3];
-                AnimMgr.EnlargeAndCancleByOver(base.transform, 1f, 0.2f, 3f, callback);
+                AnimMgr.EnlargeAndCancelByOver(base.transform, 1f, 0.2f, 3f, callback);
             }
         }
     }

@@ -5,7 +5,7 @@ namespace KEngine
 {
     /// <summary>
     /// Named events. Listeners are kept per owner, so an owner can drop all of its listeners at
-    /// once; the owner's spelling "RemvoeListener" is the callers'.
+    /// once.
     /// </summary>
     public static class EventControl
     {
@@ -50,12 +50,12 @@ namespace KEngine
             }
         }
 
-        public static void RemvoeListener(object owner)
+        public static void RemoveListener(object owner)
         {
             Remove(l => l.Owner == owner);
         }
 
-        public static void RemvoeListener<T>(object owner, string name, Action<T> action)
+        public static void RemoveListener<T>(object owner, string name, Action<T> action)
         {
             Remove(l => l.Owner == owner && l.Name == name && Equals(l.Handler, action));
         }
