@@ -2,7 +2,6 @@ namespace BlackHole
 {
     using KEngine;
     using KEngine.UI;
-    using System;
     using System.Collections.Generic;
     using UnityEngine;
 
